@@ -269,7 +269,7 @@ namespace ZigBeeOp
         {
             ValidateResult result = new ValidateResult(true, 0, 0);
 
-            if (type == emViewFormat.ASCII)
+            if (type == emViewFormat.Text)
             {
                 return result;
             }

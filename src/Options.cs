@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using ByteLib;
+using static ZigBeeOp.ByteLib;
 
 namespace ZigBeeOp
 {

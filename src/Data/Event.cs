@@ -130,7 +130,7 @@ namespace ZigBeeOp.Data
             // Compares the length of the whole received block; for example, Length 8 fires for an
             // 8-byte block but not a 16-byte one. A block that does not match stays pending for
             // other events.
-            if (msg.HasReceiveData && (msg.data.GetLength() == Length))
+            if (msg.HasReceiveData && (msg.data.Length == Length))
             {
                 ret = true;
                 msg.HasReceiveData = false;

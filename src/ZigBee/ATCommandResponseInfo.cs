@@ -23,7 +23,7 @@ namespace ZigBeeOp.ZigBee
         public bool Init(byte[] data)
         {
             // Any other frame type returns false and leaves the fields unchanged.
-            if (data[0] != (byte)FrameTypes.AtCommandResponse)
+            if (data[0] != (byte)ZigBeeDataPacketFrameType.AT_Command_Response)
                 return false;
 
             FrameID = data[1];
