@@ -219,6 +219,8 @@ namespace ZigBeeOp
                 Configuration tmp;
                 tmp = (Configuration)serializer.Deserialize(reader);
                 this.FileTagList = tmp.FileTagList;
+                this.QuickLinkListData = tmp.QuickLinkListData;
+                this.SymbolList = tmp.SymbolList;
                 this.InstanceData = tmp.InstanceData;
                 this.LinkDataList = tmp.LinkDataList;
                 this.Options = tmp.Options;
