@@ -108,6 +108,8 @@ namespace ZigBeeOp
             }
             catch (Exception)
             {
+                // EndConnect throws when the connection is refused.
+                ChangeLinkStatus(LinkStatus.Disconnected);
             }
         }
 
