@@ -613,15 +613,15 @@ namespace ZigBeeOp
                 // remove the invalid data
                 for (int i = 0; i < totalItemNum; i++)
                 {
-                    // Scanning from the end, the first due item found at index j removes items 0
-                    // to j, including any not yet due among them. The Count check ends the scan
-                    // once the list is shorter than j + 1.
+                    // Scanning from the end, each due item, sent above, is removed at its own
+                    // index, so items not yet due stay and the indexes still to visit keep their
+                    // place.
                     int j = totalItemNum - 1 - i;
                     if (sendDataTimes.Count - 1 < j)
                         break;
                     if (((ST_SendData)sendDataTimes[j]).time < currentTime)
                     {
-                        sendDataTimes.RemoveRange(0, j + 1);
+                        sendDataTimes.RemoveAt(j);
                     }
                 }
             }
