@@ -269,13 +269,13 @@ namespace ZigBeeOp.Data
         }
 
         /// <summary>
-        /// Writes only to an existing .txt file and overwrites it. Every item must be CommonData.
+        /// Creates or overwrites a .txt file. Every item must be CommonData.
         /// If one is not, writing stops and false is returned, with the earlier lines already in
         /// the file.
         /// </summary>
         public bool SaveSendDataToTxtFile(string fileName)
         {
-            if (!File.Exists(fileName) || Path.GetExtension(fileName).ToLower() != ".txt")
+            if (Path.GetExtension(fileName).ToLower() != ".txt")
             {
                 return false;
             }
