@@ -40,8 +40,9 @@ namespace ZigBeeOp.ZigBee
         private string mAPI = string.Empty;
 
         /// <summary>
-        /// Only checks that the response parses and that the command is one of the known ones. No
-        /// property is updated.
+        /// Stores the parameter of a known command's response in its property, as
+        /// ParseQueryResultAT does: numbers as their hex digits, NI as its text and BD as the baud
+        /// rate's index. Other commands and frames return false.
         /// </summary>
         public bool ParseQueryResultAPI(byte[] data)
         {
@@ -54,27 +55,35 @@ namespace ZigBeeOp.ZigBee
             switch (tResponseInfo.Command)
             {
                 case "BD":
+                    Baudrate = (emBaudrate)GetNumber(tResponseInfo.Parameters);
                     break;
 
                 case "ID":
+                    PanID = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 case "NI":
+                    NI = HelpFunction.ConvertBytesToString(tResponseInfo.Parameters);
                     break;
 
                 case "VR":
+                    FirmwareID = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 case "SH":
+                    SH = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 case "SL":
+                    SL = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 case "MY":
+                    MY = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 case "AP":
+                    AP = GetNumber(tResponseInfo.Parameters).ToString("X");
                     break;
 
                 default:
@@ -82,6 +91,19 @@ namespace ZigBeeOp.ZigBee
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// The parameter bytes as one big-endian number.
+        /// </summary>
+        private static ulong GetNumber(byte[] para)
+        {
+            ulong value = 0;
+            for (int i = 0; i < para.Length; i++)
+            {
+                value = (value << 8) | para[i];
+            }
+            return value;
         }
 
         /// <summary>
