@@ -266,10 +266,11 @@ namespace ZigBeeOp
             if (!File.Exists(filename))
                 return false;
 
+            bool ret = false;
             try
             {
                 XmlReader reader = XmlReader.Create(@filename);
-                this.Load(reader);
+                ret = this.Load(reader);
                 reader.Close();
             }
             catch (Exception e)
@@ -277,7 +278,7 @@ namespace ZigBeeOp
                 String s = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", filename, e.ToString() );
                 return false;
             }
-            return true;
+            return ret;
         }
         public bool Load()
         {

@@ -185,10 +185,11 @@ namespace ZigBeeOp
             if (!System.IO.File.Exists(filename))
                 return false;
 
+            bool ret = false;
             try
             {
                 XmlReader reader = XmlReader.Create(@filename);
-                this.Load(reader);
+                ret = this.Load(reader);
                 reader.Close();
             }
             catch (Exception e)
@@ -196,7 +197,7 @@ namespace ZigBeeOp
                 String s = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", filename, e.ToString());
                 return false;
             }
-            return true;
+            return ret;
         }   
     }
 }
