@@ -98,8 +98,8 @@ namespace ZigBeeOp
             }
         }
         /// <summary>
-        /// Set only by SendDataThread(object), so it is true only while a worker-thread send runs.
-        /// Sends done on the caller's thread never set it.
+        /// Set by SendData before it starts a worker-thread send and cleared by SendDataThread(object)
+        /// when that send ends. Sends done on the caller's thread never set it.
         /// </summary>
         private bool mIsSending = false;
         public bool IsSending
@@ -423,7 +423,7 @@ namespace ZigBeeOp
         /// <summary>
         /// Throws while a worker-thread send runs. ComStatus applies at once. Text, Hex, Dec and
         /// File with Length 1 to BLOCK_SIZE - 1 run on the caller's thread. Everything else starts
-        /// a thread and returns before it finishes.
+        /// a thread and returns before it finishes, with IsSending already true.
         /// </summary>
         public void SendData(CommonData data)
         {
@@ -447,6 +447,7 @@ namespace ZigBeeOp
                     return;
                 }
             }
+            SetSendingStatus(true);
             // This thread is not kept in mSendDataThread, so Close does not stop it.
             Thread thread = new Thread(new ParameterizedThreadStart(SendDataThread));
             thread.Start(data);            
@@ -454,7 +455,6 @@ namespace ZigBeeOp
 
         private void SendDataThread(object obj)
         {
-            SetSendingStatus(true);
             CommonData data = (CommonData)obj;
             switch (data.Format)
             {

@@ -61,12 +61,13 @@ namespace ZigBeeOp
             while ((line = Console.ReadLine()) != null)
             {
                 SendLine(core, line);
+                // A long send runs on a worker thread: the next line, or Close, waits for it.
+                while (core.IsSending)
+                {
+                    Thread.Sleep(10);
+                }
             }
 
-            while (core.IsSending)
-            {
-                Thread.Sleep(10);
-            }
             if (autoSend)
             {
                 core.StopAutoSend();

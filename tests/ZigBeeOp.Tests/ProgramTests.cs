@@ -15,7 +15,8 @@ namespace ZigBeeOp.Tests
         /// <summary>
         /// Runs the program on the configuration file with the given input against a listener that
         /// plays the module: sends it toModule once connected, closes the input once output holds
-        /// waitFor, and returns the program's output and what the module received.
+        /// waitFor (at once when it is null), and returns the program's output and what the module
+        /// received.
         /// </summary>
         static string Run(string cfgFile, int port, string[] lines, byte[] toModule, string waitFor, out byte[] atModule)
         {
@@ -39,7 +40,10 @@ namespace ZigBeeOp.Tests
             {
                 process.StandardInput.WriteLine(line);
             }
-            Assert.True(TestUtil.WaitFor(() => { lock (output) return output.ToString().Contains(waitFor); }), output.ToString());
+            if (waitFor != null)
+            {
+                Assert.True(TestUtil.WaitFor(() => { lock (output) return output.ToString().Contains(waitFor); }), output.ToString());
+            }
             process.StandardInput.Close();
             Assert.True(process.WaitForExit(20000));
             Assert.Equal(0, process.ExitCode);
@@ -75,10 +79,18 @@ namespace ZigBeeOp.Tests
             Assert.Single(cfg.QuickLinkListData.LinkListData);
             cfg.ViewStatus.ViewFormat = emViewFormat.File;
             Assert.True(cfg.Save(cfgFile));
-            string file = Path.Combine(dir, "data.bin");
-            File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4 });
-            output = Run(cfgFile, port, new string[] { file }, new byte[] { 0x55 }, "Rec:U", out atModule);
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, atModule);
+            // The first file goes through the worker thread; the input ends right after the second.
+            string bigFile = Path.Combine(dir, "big.bin");
+            byte[] big = new byte[2500];
+            new Random(9).NextBytes(big);
+            File.WriteAllBytes(bigFile, big);
+            string smallFile = Path.Combine(dir, "small.bin");
+            File.WriteAllBytes(smallFile, new byte[] { 1, 2, 3, 4 });
+            output = Run(cfgFile, port, new string[] { bigFile, smallFile }, new byte[0], null, out atModule);
+            byte[] expected = new byte[big.Length + 4];
+            big.CopyTo(expected, 0);
+            new byte[] { 1, 2, 3, 4 }.CopyTo(expected, big.Length);
+            Assert.Equal(expected, atModule);
         }
     }
 }
