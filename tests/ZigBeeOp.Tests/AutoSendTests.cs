@@ -58,10 +58,11 @@ namespace ZigBeeOp.Tests
         public void DelayedSendIsKeptWhileALaterRuleSends()
         {
             CommOpCore core = new CommOpCore();
-            Socket module = Start(core,
-                Rule(new OnActionEvent(emActionEventType.ActionBegin), "A1", false),
+            // The delay is set before auto send starts, which can match Begin at once.
+            SingleRule delayed = Rule(new OnActionEvent(emActionEventType.ActionBegin), "A1", false);
+            delayed.DelayTime = 800;
+            Socket module = Start(core, delayed,
                 Rule(new OnTimeEvent(emTimeEventType.TimeStart, Span(100)), "B1", false));
-            ((SingleRule)core.RuleDataList.GetItem(0)).DelayTime = 800;
             DateTime start = DateTime.Now;
             Assert.Equal(new byte[] { 0xB1 }, TestUtil.Receive(module, 1));
             Assert.Equal(new byte[] { 0xA1 }, TestUtil.Receive(module, 1));
