@@ -85,11 +85,12 @@ namespace ZigBeeOp.Tests
             new Random(9).NextBytes(big);
             File.WriteAllBytes(bigFile, big);
             string smallFile = Path.Combine(dir, "small.bin");
-            File.WriteAllBytes(smallFile, new byte[] { 1, 2, 3, 4 });
+            byte[] small = new byte[] { 1, 2, 3, 4 };
+            File.WriteAllBytes(smallFile, small);
             output = Run(cfgFile, port, new string[] { bigFile, smallFile }, new byte[0], null, out atModule);
-            byte[] expected = new byte[big.Length + 4];
+            byte[] expected = new byte[big.Length + small.Length];
             big.CopyTo(expected, 0);
-            new byte[] { 1, 2, 3, 4 }.CopyTo(expected, big.Length);
+            small.CopyTo(expected, big.Length);
             Assert.Equal(expected, atModule);
         }
     }
