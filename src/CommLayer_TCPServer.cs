@@ -155,6 +155,7 @@ namespace ZigBeeOp
 				if (se.ErrorCode == (int)SocketError.ConnectionReset) //10054.  A TCP client's exit.
 				{
 					string msg = "Client " + theSockId.m_clientNumber + " Disconnected" + "\n";
+					theSockId.m_currentSocket.Close();
 					this.mWorkerSocketList[theSockId.m_clientNumber - 1] = null;
 
 					this.Connect();
@@ -209,6 +210,8 @@ namespace ZigBeeOp
 				}
 			}
 			mWorkerSocketList.Clear();
+			// Client numbers index mWorkerSocketList, so they start again with the list.
+			mClientCount = 0;
 			ChangeLinkStatus(LinkStatus.Disconnected);
 		}
 
@@ -246,6 +249,7 @@ namespace ZigBeeOp
 							{
 								workerSocket.Send(dataForSent);
 							}
+							this.mDataSentInfo.AddData(count);
 						}
 					}
 				}
@@ -254,7 +258,6 @@ namespace ZigBeeOp
 			{
 				MessageBox.Show(se.Message);
 			}
-			this.mDataSentInfo.AddData(count);
 		}
 	}
 }

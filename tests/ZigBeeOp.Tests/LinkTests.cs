@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
 using System.Text;
 using Xunit;
 using ZigBeeOp.Data;
@@ -58,6 +59,28 @@ namespace ZigBeeOp.Tests
             second.Close();
             server.Close();
             Assert.True(server.IsClosed);
+        }
+
+        [Fact]
+        public void ReopenedTcpServerListensAgainAfterItsClientLeaves()
+        {
+            CommLayer_TCPServer layer = new CommLayer_TCPServer();
+            layer.DataReceived += (s, e) => { };
+            TcpServerData link = new TcpServerData();
+            link.Port = TestUtil.FreePort();
+            layer.OpenWithPara(link);
+            for (int i = 0; i < 2; i++)
+            {
+                if (i > 0)
+                {
+                    layer.Open();
+                }
+                TcpClient client = new TcpClient("127.0.0.1", link.Port);
+                Assert.True(TestUtil.WaitFor(() => layer.IsConnected));
+                client.Close();
+                Assert.True(TestUtil.WaitFor(() => layer.LinkStatus == LinkStatus.Listening));
+            }
+            layer.Close();
         }
 
         [Fact]
