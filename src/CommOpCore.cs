@@ -132,9 +132,10 @@ namespace ZigBeeOp
             get { return mAutoSendStatus; }
             set { mAutoSendStatus = value; }
         }
-        Queue mAutoSendDataQueue = new Queue();
-        Queue mAutoSendRecvQueue = new Queue();
-        Queue mActionQueue = new Queue();
+        // Each queue is filled on one thread and emptied on another.
+        Queue mAutoSendDataQueue = Queue.Synchronized(new Queue());
+        Queue mAutoSendRecvQueue = Queue.Synchronized(new Queue());
+        Queue mActionQueue = Queue.Synchronized(new Queue());
         private int mAutoSendInterval = 10;
         #endregion
 
@@ -184,10 +185,12 @@ namespace ZigBeeOp
         }
 
         /// <summary>
-        /// Abort then Join, so both threads have ended before the layer closes.
+        /// Abort then Join, so both threads have ended before the layer closes. Auto send is left
+        /// stopped, so StartAutoSend starts it again.
         /// </summary>
         public void Close()
         {
+            AutoSendStatus = emPlayStatus.stop;
             if (mSendDataThread != null)
             {
                 mSendDataThread.Abort();
@@ -243,9 +246,9 @@ namespace ZigBeeOp
         #region Send Data
 
         /// <summary>
-        /// WaitPeriod spins with Sleep(0) until more than WaitPeriodInMilliSeconds have passed by
-        /// time of day, so 500 ms from 10:00:00.000 ends just after 10:00:00.500. WaitTime polls
-        /// every 100 ms until the time of day passes that of WaitToTime; its date is ignored.
+        /// WaitPeriod spins with Sleep(0) until more than WaitPeriodInMilliSeconds have passed, so
+        /// 500 ms from 23:59:59.800 ends just after 00:00:00.300. WaitTime polls every 100 ms
+        /// until the time of day passes that of WaitToTime; its date is ignored.
         /// </summary>
         public void SendTimeSync(CommonData data)
         {
@@ -254,12 +257,12 @@ namespace ZigBeeOp
                 if (data.Format == emViewFormat.WaitPeriod)
                 {
                     bool loop = true;
-                    TimeSpan StartTime = DateTime.Now.TimeOfDay;
+                    DateTime StartTime = DateTime.Now;
                     double mills = data.WaitInfo.WaitPeriodInMilliSeconds;
                     while (loop)
                     {
-                        TimeSpan interval = DateTime.Now.TimeOfDay;
-                        if (interval.TotalMilliseconds - StartTime.TotalMilliseconds > mills)
+                        TimeSpan interval = DateTime.Now - StartTime;
+                        if (interval.TotalMilliseconds > mills)
                             loop = false;
                         Thread.Sleep(0);
                     }
@@ -323,9 +326,10 @@ namespace ZigBeeOp
         /// </summary>
         public void SendFileSync(CommonData data)
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+                fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int nLength = (int)fs.Length;
                 DateTime dt = DateTime.Now;
                 mAutoSendMessage.LastSendBegin = dt;
@@ -360,6 +364,8 @@ namespace ZigBeeOp
             }
             catch (Exception e)
             {
+                if (fs != null)
+                    fs.Close();
                 OnCommunicationError(e);
             }
         }

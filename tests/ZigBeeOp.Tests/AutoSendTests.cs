@@ -150,5 +150,18 @@ namespace ZigBeeOp.Tests
             core.Close();
             module.Close();
         }
+
+        [Fact]
+        public void AutoSendStartsAgainAfterTheLinkIsOpenedAgain()
+        {
+            CommOpCore core = new CommOpCore();
+            Socket first = Start(core, Rule(new OnRecvAnything(), "AA", true));
+            Socket module = TestUtil.OpenToModule(core);
+            first.Close();
+            core.StartAutoSend();
+            module.Send(new byte[] { 0x01 });
+            Assert.Equal(new byte[] { 0xAA }, TestUtil.Receive(module, 1));
+            Stop(core, module);
+        }
     }
 }
