@@ -30,9 +30,8 @@ namespace ZigBeeOp
             mUdpClient.BeginReceive(ReceiveCallback, mUdpClient);
         }
         /// <summary>
-        /// Each completed receive starts the next one. Empty datagrams raise no event. Any
-        /// exception, including the one after Close disposes the client, ends the receive loop
-        /// without notice.
+        /// Each completed receive starts the next one. Empty datagrams raise no event. Only Close,
+        /// which disposes the client, ends the receive loop.
         /// </summary>
         private void ReceiveCallback(IAsyncResult ar)
         {
@@ -47,8 +46,12 @@ namespace ZigBeeOp
                 }
                 mUdpClient.BeginReceive(ReceiveCallback, mUdpClient);
             }
-            catch (Exception)
+            catch (ObjectDisposedException)
             { }
+            catch (Exception)
+            {
+                mUdpClient.BeginReceive(ReceiveCallback, mUdpClient);
+            }
         }
         /// <summary>
         /// data must be a UdpData, or the cast throws before anything is opened.

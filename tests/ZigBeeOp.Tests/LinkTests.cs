@@ -111,6 +111,11 @@ namespace ZigBeeOp.Tests
             b.Open(linkB);
             a.SendData(TestUtil.Hex("75 64 70"));
             Assert.True(TestUtil.WaitFor(() => Holds(atB, "udp")));
+            // A handler that throws ends neither the receive loop nor the link.
+            b.DataReceived += (s, e) => { throw new InvalidOperationException(); };
+            a.SendData(TestUtil.Hex("75 64 70"));
+            a.SendData(TestUtil.Hex("75 64 70"));
+            Assert.True(TestUtil.WaitFor(() => Holds(atB, "udpudpudp")));
             a.Close();
             b.Close();
         }
