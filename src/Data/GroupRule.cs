@@ -22,7 +22,8 @@ namespace ZigBeeOp.Data
         public bool IsLoop;
         public bool IsSetStopEvent;
 
-        private int mCurrent;
+        // -1 marks no current item, so the first step, without a StartEvent, sends item 0.
+        private int mCurrent = -1;
         private bool mIsBegin;
         private bool[] mIsDelay = new bool[3];
 
@@ -230,12 +231,13 @@ namespace ZigBeeOp.Data
         }
 
         /// <summary>
-        /// Clears the started flag and rearms all three events. mCurrent is left as it is and is
-        /// set again by the next start.
+        /// Clears the started flag and the current item and rearms all three events, so a new run
+        /// begins at item 0 with or without a StartEvent.
         /// </summary>
         public override void Reset()
         {
             mIsBegin = false;
+            mCurrent = -1;
             if (StartEvent != null)
             {
                 StartEvent.Reset();

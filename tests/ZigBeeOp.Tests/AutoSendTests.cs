@@ -125,6 +125,16 @@ namespace ZigBeeOp.Tests
             module = Start(core, Group(true));
             Assert.Equal(new byte[] { 1, 2, 3, 1, 2 }, TestUtil.Receive(module, 5));
             Stop(core, module);
+
+            // Without a StartEvent the first step hit sends item 0.
+            GroupRule noStart = Group(false);
+            noStart.StartEvent = null;
+            noStart.StepEvent = new Event(new OnActionEvent(emActionEventType.ActionBegin));
+            core = new CommOpCore();
+            module = Start(core, noStart);
+            Assert.Equal(new byte[] { 1 }, TestUtil.Receive(module, 1));
+            AssertNothingMore(module);
+            Stop(core, module);
         }
 
         [Fact]
