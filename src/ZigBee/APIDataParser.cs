@@ -33,7 +33,7 @@ namespace ZigBeeOp.ZigBee
             get {
                 bool ret = false;
 
-                if (mData == null) {
+                if (mData == null || mData.Length == 0) {
                     return ret;
                 }
 
@@ -101,7 +101,7 @@ namespace ZigBeeOp.ZigBee
         public ATCommandResponseInfo GetAtCommandResponseInfo() {
             ATCommandResponseInfo ret = null;
 
-            if (mData == null) {
+            if (mData == null || mData.Length == 0) {
                 return ret;
             }
 
@@ -286,7 +286,7 @@ namespace ZigBeeOp.ZigBee
 
         /// <summary>
         /// The status byte at 1 indexes the table directly, so values 0–6 map to the listed texts
-        /// in order.
+        /// in order; any other value is shown as "Unknown".
         /// </summary>
         public string GetModemStatusInfo(byte[] data) {
             string ret = string.Empty;
@@ -302,7 +302,7 @@ namespace ZigBeeOp.ZigBee
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Modem Status");
 
-            sb.AppendLine("Status: " + tmpStrs[(int)data[1]]);
+            sb.AppendLine("Status: " + (data[1] < tmpStrs.Length ? tmpStrs[(int)data[1]] : "Unknown"));
 
             return sb.ToString();
         }

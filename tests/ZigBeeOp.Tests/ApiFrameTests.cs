@@ -53,6 +53,7 @@ namespace ZigBeeOp.Tests
             Assert.Contains("Para(Hex):41 42", at);
             Assert.Contains("Para(Text):AB", at);
             Assert.Contains("Status: Coordinator started", new APIDataParser(Frame("8A 06")).GetDetailInfo(emViewFormat.Hex));
+            Assert.Contains("Status: Unknown", new APIDataParser(Frame("8A 07")).GetDetailInfo(emViewFormat.Hex));
             Assert.Contains("Delivery Status: 0x21 = Network ACK Failure", new APIDataParser(Frame("89 07 21")).GetDetailInfo(emViewFormat.Hex));
             string rx = new APIDataParser(Frame("90 00 13 A2 00 40 A1 B2 C3 12 34 02 0A 0B")).GetDetailInfo(emViewFormat.Dec);
             Assert.Contains("64 Bits Address: 0013:A200-40A1:B2C3", rx);
