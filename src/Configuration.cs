@@ -322,10 +322,12 @@ namespace ZigBeeOp
             
             try
             {
-                XmlWriter writer = XmlWriter.Create(filename, settings);
-                ret = Save(writer);
-                writer.Flush();
-                writer.Close();
+                using (XmlWriter writer = XmlWriter.Create(filename, settings))
+                {
+                    ret = Save(writer);
+                    writer.Flush();
+                    writer.Close();
+                }
             }
             catch (Exception e)
             {

@@ -196,19 +196,19 @@ namespace ZigBeeOp
         }
 
         /// <summary>
-        /// Parses "HH:mm:ss.fff" as an offset from today. Input shorter than 11 characters is
-        /// padded with '0', so "12:30:05.5" becomes "12:30:05.50" and gives 50 ms, not 500 ms.
+        /// Parses "HH:mm:ss.fff" as an offset from today. The fraction may be shorter or missing, so
+        /// "12:30:05.5" gives 500 ms and "12:30:05" gives 0 ms.
         /// </summary>
         public static DateTime ConvertStringToDateTime(string str)
         {
+            str = str.IndexOf('.') < 0 ? str + "." : str;
             str = str.Length < 11 ? str.PadRight(11, '0') : str;
 
             DateTime tTime = DateTime.Today;
 
             string[] strTemp;
             strTemp = SplitString(str, new char[] { '.' });
-            // With no '.' in the input, strTemp[1] does not exist and this line throws.
-            int nMillisenconds = strTemp[1].Length > 0 ? (System.Convert.ToInt16(strTemp[1])) : System.Convert.ToInt16(0);
+            int nMillisenconds = strTemp[1].Length > 0 ? (System.Convert.ToInt16(strTemp[1].PadRight(3, '0').Substring(0, 3))) : System.Convert.ToInt16(0);
             
             tTime = tTime.AddMilliseconds(nMillisenconds);
             

@@ -230,9 +230,11 @@ namespace ZigBeeOp.Data
             Clear();
             try
             {
-                XmlReader reader = XmlReader.Create(fileName);
-                LoadFromXmlStream(reader);
-                reader.Close();
+                using (XmlReader reader = XmlReader.Create(fileName))
+                {
+                    LoadFromXmlStream(reader);
+                    reader.Close();
+                }
             }
             catch (Exception e)
             {
@@ -317,10 +319,12 @@ namespace ZigBeeOp.Data
 
             try
             {
-                XmlWriter wr = XmlWriter.Create(fileName, settings);
-                SaveToXmlStream(wr);
-                wr.Flush();
-                wr.Close();
+                using (XmlWriter wr = XmlWriter.Create(fileName, settings))
+                {
+                    SaveToXmlStream(wr);
+                    wr.Flush();
+                    wr.Close();
+                }
             }
             catch (Exception e)
             {
