@@ -57,6 +57,9 @@ namespace ZigBeeOp.Tests
             second.Open(clientLink);
             Assert.True(TestUtil.WaitFor(() => server.IsConnected && second.IsConnected));
             second.Close();
+            // The server listens again once it has seen the client leave; closing it before then
+            // races with that.
+            Assert.True(TestUtil.WaitFor(() => server.LinkStatus == LinkStatus.Listening));
             server.Close();
             Assert.True(server.IsClosed);
         }
