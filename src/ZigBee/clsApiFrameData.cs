@@ -28,7 +28,7 @@ namespace ZigBeeOp.ZigBee
         {
             get
             {
-                return 0x08;
+                return (byte)ZigBeeDataPacketFrameType.AT_Command;
             }
         }
         protected byte[] ATCommand = new byte[] { 0x00, 0x00 };
@@ -73,7 +73,7 @@ namespace ZigBeeOp.ZigBee
     {
         override public byte ApiId
         {
-            get { return 0x09; }
+            get { return (byte)ZigBeeDataPacketFrameType.AT_Command_Queue_Parameter_Value; }
         }
 
         public ATCommandQueueParameterValueData(string cmd, string para, byte frameId)
@@ -182,7 +182,7 @@ namespace ZigBeeOp.ZigBee
         {
             get
             {
-                return 0x17;
+                return (byte)ZigBeeDataPacketFrameType.Remote_AT_Command;
             }
         }
         public byte Options;
