@@ -56,7 +56,6 @@ namespace ZigBeeOp
             TcpClientData tcpData = (TcpClientData)mLinkData;
             Host = tcpData.Ip;
             Port = tcpData.Port;
-            IPEndPoint ipEndPoint = new IPEndPoint(System.Net.IPAddress.Parse(Host), Port);
             Open();
         }
         public override void Close()
@@ -125,8 +124,7 @@ namespace ZigBeeOp
             {
                 mClientSocket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 System.Net.IPAddress ip = System.Net.IPAddress.Parse(Ip);
-                int iPortNo = Port;
-                System.Net.IPEndPoint ipEnd = new System.Net.IPEndPoint(ip, iPortNo);
+                System.Net.IPEndPoint ipEnd = new System.Net.IPEndPoint(ip, Port);
                 ChangeLinkStatus(LinkStatus.Connecting);
                 mClientSocket.BeginConnect(ipEnd, new AsyncCallback(OnConnected), mClientSocket);
             }
@@ -177,7 +175,6 @@ namespace ZigBeeOp
                 // length before the event, and only then is the next receive posted.
                 if (recv > 0)
                 {
-                    mData = theSockId.dataBuffer;
                     mData = new byte[recv];
                     Array.Copy(theSockId.dataBuffer, mData, recv);
                     MyDataReceived(this, new DataReceivedEventArgs(mData));
@@ -186,9 +183,9 @@ namespace ZigBeeOp
                 else
                 {
                     // Zero bytes means the peer closed. The socket is closed and the handler below
-                    // reports it as error 10054, connection reset.
+                    // reports it as a connection reset.
                     mClientSocket.Close();
-                    throw new SocketException(10054);
+                    throw new SocketException((int)SocketError.ConnectionReset);
                 }
 
             }
