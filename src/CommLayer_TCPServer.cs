@@ -89,7 +89,7 @@ namespace ZigBeeOp
 				WaitForData(workerSocket, mClientCount);
 				this.ChangeLinkStatus(LinkStatus.Connected);
 
-				this.mMainSocket.Close(); ;
+				this.mMainSocket.Close();
 			}
 			catch (ObjectDisposedException ode)
 			{
@@ -154,7 +154,6 @@ namespace ZigBeeOp
 			{
 				if (se.ErrorCode == (int)SocketError.ConnectionReset) //10054.  A TCP client's exit.
 				{
-					string msg = "Client " + theSockId.m_clientNumber + " Disconnected" + "\n";
 					theSockId.m_currentSocket.Close();
 					this.mWorkerSocketList[theSockId.m_clientNumber - 1] = null;
 
