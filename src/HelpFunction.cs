@@ -208,9 +208,9 @@ namespace ZigBeeOp
 
             string[] strTemp;
             strTemp = SplitString(str, new char[] { '.' });
-            int nMillisenconds = strTemp[1].Length > 0 ? (System.Convert.ToInt16(strTemp[1].PadRight(3, '0').Substring(0, 3))) : System.Convert.ToInt16(0);
+            int nMilliseconds = strTemp[1].Length > 0 ? System.Convert.ToInt16(strTemp[1].PadRight(3, '0').Substring(0, 3)) : 0;
             
-            tTime = tTime.AddMilliseconds(nMillisenconds);
+            tTime = tTime.AddMilliseconds(nMilliseconds);
             
             // Spaces become zeros so a blank-padded field such as " 9:05:01" still parses.
             string strTime = strTemp[0].Replace(' ', '0');

@@ -113,7 +113,7 @@ namespace ZigBeeOp
         public void AddData(int length)
         {
             mTotalTimes++;
-            mTotalBytes += (int)length;
+            mTotalBytes += length;
         }
 
         public int TotalTimes

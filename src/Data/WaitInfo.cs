@@ -50,7 +50,7 @@ namespace ZigBeeOp.Data
                         unit = 3600000L;
                         break;
                 }
-                return (double) (unit * this.WaitPeriod);
+                return unit * this.WaitPeriod;
             }
         }
 

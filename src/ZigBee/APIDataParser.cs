@@ -302,7 +302,7 @@ namespace ZigBeeOp.ZigBee
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Modem Status");
 
-            sb.AppendLine("Status: " + (data[1] < tmpStrs.Length ? tmpStrs[(int)data[1]] : "Unknown"));
+            sb.AppendLine("Status: " + (data[1] < tmpStrs.Length ? tmpStrs[data[1]] : "Unknown"));
 
             return sb.ToString();
         }
