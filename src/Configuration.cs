@@ -254,7 +254,7 @@ namespace ZigBeeOp
 
                 ret = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ret = false;
             }
@@ -273,9 +273,8 @@ namespace ZigBeeOp
                 ret = this.Load(reader);
                 reader.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", filename, e.ToString() );
                 return false;
             }
             return ret;
@@ -298,7 +297,7 @@ namespace ZigBeeOp
                 serializer.Serialize(writer, this, nsp);
                 ret = true;
             }
-            catch( Exception e)
+            catch( Exception)
             {
                 ret = false;
             }
@@ -329,9 +328,8 @@ namespace ZigBeeOp
                     writer.Close();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = String.Format("\n -------Save to XML File {0} Exception-------\n{1}", filename, e.ToString() );
                 ret = false;
             }
             return ret;

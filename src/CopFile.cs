@@ -119,7 +119,7 @@ namespace ZigBeeOp
                 serializer.Serialize(writer, this, nsp);
                 ret = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ret = false;
             }
@@ -148,9 +148,8 @@ namespace ZigBeeOp
                     writer.Close();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = String.Format("\n -------Save to XML File {0} Exception-------\n{1}", filename, e.ToString());
                 ret = false;
             }
             return ret;
@@ -174,7 +173,7 @@ namespace ZigBeeOp
                 this.LogWindowOptions = tmp.LogWindowOptions;
                 ret = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ret = false;
             }
@@ -194,9 +193,8 @@ namespace ZigBeeOp
                 ret = this.Load(reader);
                 reader.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", filename, e.ToString());
                 return false;
             }
             return ret;

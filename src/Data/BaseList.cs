@@ -193,10 +193,8 @@ namespace ZigBeeOp.Data
                 }
                 success = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string str = string.Format(
-                                "\n -------Load from Text File {0} Exception-------\n{1}", fileName, e.ToString());
                 success = false;
             }
             return success;
@@ -236,10 +234,8 @@ namespace ZigBeeOp.Data
                     reader.Close();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string str = string.Format(
-                    "\n -------Load from XML File {0} Exception-------\n{1}", fileName, e.ToString());
                 return false;
             }
             return true;
@@ -294,10 +290,8 @@ namespace ZigBeeOp.Data
                     sw.Close();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string str = string.Format(
-                    "\n -------save to Text File {0} Exception-------\n{1}", fileName, e.ToString());
                 return false;
             }
             return true;
@@ -326,10 +320,8 @@ namespace ZigBeeOp.Data
                     wr.Close();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string str = string.Format(
-                    "\n -------Save to XML File {0} Exception-------\n{1}", fileName, e.ToString());
                 return false;
             }
             return true;
