@@ -215,13 +215,13 @@ namespace ZigBeeOp
         {
             if (AutoSendStatus == emPlayStatus.running)
             {
-                mAutoSendMessage.LastRecBegin = DateTime.Now;
-                mAutoSendMessage.LastRecBeginValid = true;
+                mTimeInfo.LastRecBegin = DateTime.Now;
+                mTimeInfo.LastRecBeginValid = true;
             }
             if (AutoSendStatus == emPlayStatus.running)
             {
-                mAutoSendMessage.LastRecEnd = DateTime.Now;
-                mAutoSendMessage.LastRecEndValid = true;
+                mTimeInfo.LastRecEnd = DateTime.Now;
+                mTimeInfo.LastRecEndValid = true;
             }
             if (AutoSendStatus == emPlayStatus.running)
             {
@@ -332,8 +332,8 @@ namespace ZigBeeOp
                 fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int nLength = (int)fs.Length;
                 DateTime dt = DateTime.Now;
-                mAutoSendMessage.LastSendBegin = dt;
-                mAutoSendMessage.LastSendBeginValid = true;
+                mTimeInfo.LastSendBegin = dt;
+                mTimeInfo.LastSendBeginValid = true;
 
                 byte[] bytes = new byte[BLOCK_SIZE];
                 int i = 0;
@@ -359,8 +359,8 @@ namespace ZigBeeOp
                 }
                 fs.Close();
                 dt = DateTime.Now;
-                mAutoSendMessage.LastSendEnd = dt;
-                mAutoSendMessage.LastSendEndValid = true;
+                mTimeInfo.LastSendEnd = dt;
+                mTimeInfo.LastSendEndValid = true;
             }
             catch (Exception e)
             {
@@ -379,8 +379,8 @@ namespace ZigBeeOp
             DateTime dt = DateTime.Now;
             try
             {
-                mAutoSendMessage.LastSendBegin = dt;
-                mAutoSendMessage.LastSendBeginValid = true;
+                mTimeInfo.LastSendBegin = dt;
+                mTimeInfo.LastSendBeginValid = true;
                 int i = 0;
                 int left = CommOpCore.BLOCK_SIZE;
                 while (left > 0)
@@ -400,8 +400,8 @@ namespace ZigBeeOp
                     }
                 }
                 dt = DateTime.Now;
-                mAutoSendMessage.LastSendEnd = dt;
-                mAutoSendMessage.LastSendEndValid = true;
+                mTimeInfo.LastSendEnd = dt;
+                mTimeInfo.LastSendEndValid = true;
             }
             catch (Exception e)
             {
@@ -504,7 +504,7 @@ namespace ZigBeeOp
             mActionQueue.Clear();
             AutoSendStatus = emPlayStatus.running;
             mActionQueue.Enqueue(emActionEventType.ActionBegin);
-            mAutoSendMessage.Start();
+            mTimeInfo.Start();
             // create an auto send thread
             mAutoSendThread = new Thread(AutoSendProc);
             mAutoSendThread.Start();
@@ -562,7 +562,7 @@ namespace ZigBeeOp
         private void PrepareMessage(ref AutoSendMessage msg)
         {
             msg.Current = DateTime.Now;
-            msg.TimeInfo = mAutoSendMessage;
+            msg.TimeInfo = mTimeInfo;
             /* give the action event the high priority */
             if (mActionQueue.Count != 0)
             {
@@ -658,7 +658,7 @@ namespace ZigBeeOp
             }
         }
 
-        TimeInfo mAutoSendMessage;
+        TimeInfo mTimeInfo;
         Thread mAutoSendThread;
         Thread mSendDataThread;
         #endregion
