@@ -202,7 +202,6 @@ namespace ZigBeeOp.Data
 
 		public override String GetStatusString()
 		{
-			String status = String.Empty;
 			System.Text.StringBuilder comments = new System.Text.StringBuilder();
 			comments.Append(this.LinkName);
 			comments.Append(" | ");
@@ -256,7 +255,6 @@ namespace ZigBeeOp.Data
 
 		public override String GetStatusString()
 		{
-			String status = String.Empty;
 			System.Text.StringBuilder comments = new System.Text.StringBuilder();
 			comments.Append(this.LinkName);
 			comments.Append(" | ");
@@ -311,7 +309,6 @@ namespace ZigBeeOp.Data
 
 		public override String GetStatusString()
 		{
-			String status = String.Empty;
 			System.Text.StringBuilder comments = new System.Text.StringBuilder();
 			comments.Append(this.LinkName);
 			comments.Append(" | ");
